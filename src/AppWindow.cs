@@ -7,6 +7,7 @@ using System.Linq;
 using System.Management;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Microsoft.Win32;
 
@@ -130,6 +131,11 @@ internal sealed partial class AppWindow : Form {
                 File.WriteAllText(d.FileName, view.Data.Text(false, ext == ".html"), new UTF8Encoding(true)); Notice(Lang.T("Отчёт сохранён", "Report saved"));
             } catch (Exception ex) { MessageBox.Show(this, ex.Message, Lang.T("Не удалось сохранить файл", "Could not save file"), MessageBoxButtons.OK, MessageBoxIcon.Warning); }
         }
+    }
+
+    private void Scan() {
+        busy = true; view.Step = Lang.T("Подготовка…", "Starting…"); Invalidate();
+        Task.Run(() => ScanPC()).ContinueWith(t => { view.Data = t.Result; view.Step = string.Empty; busy = false; Invalidate(); }, TaskScheduler.FromCurrentSynchronizationContext());
     }
 
     private Report ScanPC() {
