@@ -23,10 +23,10 @@ internal static class Probe {
                 Add(i, "Частота, МГц", "Clock, MHz", Text(c, "MaxClockSpeed")); Add(i, "Кэш L2, КБ", "L2 cache, KB", Text(c, "L2CacheSize")); Add(i, "Кэш L3, КБ", "L3 cache, KB", Text(c, "L3CacheSize"));
                 i.Sub = Lang.Pair("Ядер: ", "Cores: ") + Text(c, "NumberOfCores") + Lang.Pair(", потоков: ", ", threads: ") + Text(c, "NumberOfLogicalProcessors") + ", " + (Convert.ToDouble(c["MaxClockSpeed"] ?? 0, CultureInfo.InvariantCulture) / 1000).ToString("0.0#", CultureInfo.InvariantCulture) + Lang.Pair(" ГГц", " GHz");
                 i.Main = Text(c, "Name"); },
-            i => { var all = Query("Win32_VideoController");
+            i => { var all = Query("Win32_VideoController"); var first = all.First();
                 foreach (var v in all) { Add(i, "Видеокарта", "Adapter", Text(v, "Name")); Add(i, "Видеопамять", "Video memory", Gib(v["AdapterRAM"]) + GB); Add(i, "Драйвер", "Driver", Text(v, "DriverVersion")); }
-                r.VramGB = Gib(all.First()["AdapterRAM"]); i.Sub = r.VramGB + GB + ", " + Text(all.First(), "CurrentHorizontalResolution") + " × " + Text(all.First(), "CurrentVerticalResolution");
-                i.Main = Text(all.First(), "Name"); },
+                r.VramGB = Gib(first["AdapterRAM"]); i.Sub = r.VramGB + GB + ", " + Text(first, "CurrentHorizontalResolution") + " × " + Text(first, "CurrentVerticalResolution");
+                i.Main = Text(first, "Name"); },
             i => { var all = Query("Win32_PhysicalMemory");
                 foreach (var m in all) Add(i, "Модуль", "Module", Text(m, "DeviceLocator") + ": " + Gib(m["Capacity"]) + GB + ", " + Text(m, "Speed") + Lang.Pair(" МГц", " MHz") + ", " + Text(m, "Manufacturer") + " " + Text(m, "PartNumber"));
                 r.RamGB = Gib(all.Sum(m => Convert.ToDouble(m["Capacity"] ?? 0, CultureInfo.InvariantCulture)));
