@@ -139,10 +139,9 @@ internal sealed partial class AppWindow : Form {
     }
 
     private Report ScanPC() {
-        var report = Probe.Read(x => {
+        return Probe.Read(x => {
             if (IsDisposed || !IsHandleCreated) return;
             BeginInvoke(new Action(() => { if (busy) { view.Step = x; Invalidate(); } }));
         });
-        return report;
     }
 }
