@@ -6,16 +6,11 @@
  * VramGB totals into a catalogue link. Hit pairs a rectangle with an integer id.
  */
 using System;
-using System.IO;
 using System.Net;
 using System.Linq;
 using System.Text;
-using System.Management;
 using System.Drawing;
-using System.Drawing.Text;
-using System.Windows.Forms;
 using System.Collections.Generic;
-using Microsoft.Win32;
 
 internal class Info {
     public long Bytes; public string Name; public string Main = string.Empty, Sub = string.Empty;
